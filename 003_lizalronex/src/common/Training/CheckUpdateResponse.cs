@@ -1,0 +1,9 @@
+using li.zalronex.common.model.Interfaces.Training;
+
+namespace li.zalronex.common.Training;
+
+public class CheckUpdateResponse : ICheckUpdateResponse
+{
+    public string Version { get; set; }
+    public byte[] UpdateScript { get; set; }
+}

@@ -1,0 +1,11 @@
+using li.zalronex.common.model.Interfaces.Messaging;
+
+namespace li.zalronex.common.Model.Messages;
+
+public class BaseMessageImpl : BaseMessage
+{
+    public BaseMessageImpl() : base(MessageType.None)
+    {
+
+    }
+}

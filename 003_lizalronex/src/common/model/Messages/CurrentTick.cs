@@ -1,0 +1,19 @@
+using System.Reflection;
+using li.zalronex.common.model.Interfaces.Messaging;
+
+namespace li.zalronex.common.Model.Messages;
+
+[Obfuscation(Feature = "properties renaming")]
+public class CurrentTick : BaseMessage
+{
+    public CurrentTick() : base(MessageType.CurrentTick)
+    {
+    }
+
+    public CurrentTick(long tick) : base(MessageType.CurrentTick)
+    {
+        Tick = tick;
+    }
+
+    public long Tick { get; set; }
+}

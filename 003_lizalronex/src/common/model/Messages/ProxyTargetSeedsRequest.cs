@@ -1,0 +1,17 @@
+using li.zalronex.common.Model.Messages;
+using System.Reflection;
+using li.zalronex.common.model.Interfaces.Messaging;
+
+namespace li.zalronex.common.Model.Messages;
+
+[Obfuscation(Feature = "properties renaming")]
+public class ProxyTargetSeedsRequest : BaseMessage
+{
+    public ProxyTargetSeedsRequest() : base(MessageType.ProxyTargetSeedsRequest)
+    {
+    }
+
+    public int TargetSeedBuffer { get; set; }
+
+    public string Token { get; set; }
+}

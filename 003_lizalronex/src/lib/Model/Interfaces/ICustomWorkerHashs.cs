@@ -1,0 +1,6 @@
+namespace li.zalronex.lib.model.Interfaces;
+
+public interface ICustomWorkerHashs
+{
+    byte[] CompressedHashList { get; set; }
+}

@@ -1,0 +1,12 @@
+using li.zalronex.lib.model.Interfaces.Messaging;
+
+namespace li.zalronex.lib.Model.Messages
+{
+    public class BaseMessageImpl : BaseMessage
+    {
+        public BaseMessageImpl()
+            : base(MessageType.None)
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using li.zalronex.lib.model.Interfaces.Messaging;
+using System.Reflection;
+
+namespace li.zalronex.lib.Model.Messages;
+
+[Obfuscation(Feature = "properties renaming")]
+public class ProxyCustomWorkerHashsRequest : BaseMessage
+{
+    public ProxyCustomWorkerHashsRequest() : base(MessageType.ProxyCustomWorkerHashsRequest)
+    {
+    }
+}

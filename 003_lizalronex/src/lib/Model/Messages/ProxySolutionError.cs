@@ -1,0 +1,15 @@
+using li.zalronex.lib.model.Interfaces.Messaging;
+using System.Reflection;
+
+namespace li.zalronex.lib.Model.Messages
+{
+    [Obfuscation(Feature = "properties renaming")]
+    public class ProxySolutionError : BaseMessage
+    {
+        public ProxySolutionError() : base(MessageType.ProxySolutionError)
+        {
+        }
+        public string Message { get; set; }
+        public byte[] Solution { get; set; }
+    }
+}
