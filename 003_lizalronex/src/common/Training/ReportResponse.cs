@@ -1,6 +1,6 @@
 using li.zalronex.common.Model.Messages;
-using li.zalronex.common.model.Interfaces.Training;
-using li.zalronex.common.model.Interfaces.Messaging;
+using li.zalronex.lib.model.Interfaces.Training;
+using li.zalronex.lib.model.Interfaces.Messaging;
 
 namespace li.zalronex.common.Training;
 

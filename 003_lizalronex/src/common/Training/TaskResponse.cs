@@ -1,8 +1,8 @@
 using li.zalronex.common.Model.Messages;
-using li.zalronex.common.model.Interfaces.Training;
-using li.zalronex.common.model.Interfaces.Messaging;
+using li.zalronex.lib.model.Interfaces.Training;
+using li.zalronex.lib.model.Interfaces.Messaging;
 
-namespace li.zalronex.common.Training;
+namespace li.zalronex.lib.Training;
 
 public class TaskResponse : BaseMessage, ITaskResponse
 {
@@ -34,4 +34,5 @@ public class TaskResponse : BaseMessage, ITaskResponse
     public int MaxKeepDuration { get; set; } = ITaskResponse.MiningKeepSeedDuration;
     public int? AmountOfThreads { get; set; }
     public string RandomMiningSeed { get; set; }
+    public int? UseAlgorithm { get; set; }
 }

@@ -1,8 +1,8 @@
 using li.zalronex.common.Model.Messages;
-using li.zalronex.common.model.Interfaces.Training;
-using li.zalronex.common.model.Interfaces.Messaging;
+using li.zalronex.lib.model.Interfaces.Training;
+using li.zalronex.lib.model.Interfaces.Messaging;
 
-namespace li.zalronex.common.Training;
+namespace li.zalronex.lib.Training;
 
 public class TrainerResponse : BaseMessage, ITrainerResponse
 {

@@ -1,4 +1,4 @@
-using li.zalronex.common.model.Interfaces.Training;
+using li.zalronex.lib.model.Interfaces.Training;
 using System.Runtime.InteropServices;
 
 namespace li.zalronex.common.Training;

@@ -1,4 +1,4 @@
-using li.zalronex.common.model.Interfaces.Messaging;
+using li.zalronex.lib.model.Interfaces.Messaging;
 using System.Reflection;
 
 namespace li.zalronex.common.Model.Messages;

@@ -1,5 +1,5 @@
 using System.Reflection;
-using li.zalronex.common.model.Interfaces.Messaging;
+using li.zalronex.lib.model.Interfaces.Messaging;
 
 namespace li.zalronex.common.Model.Messages;
 

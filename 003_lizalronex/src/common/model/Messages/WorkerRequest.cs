@@ -1,7 +1,7 @@
-using li.zalronex.common.model.Interfaces.Training;
+using li.zalronex.lib.model.Interfaces.Training;
 using System.Reflection;
 using li.zalronex.common.Training;
-using li.zalronex.common.model.Interfaces.Messaging;
+using li.zalronex.lib.model.Interfaces.Messaging;
 
 namespace li.zalronex.common.Model.Messages;
 

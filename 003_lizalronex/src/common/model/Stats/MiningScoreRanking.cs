@@ -1,3 +1,4 @@
+using li.zalronex.lib.Helper;
 using li.zalronex.common.Helper;
 using System.Text.Json;
 using System.Text.Json.Serialization;

@@ -1,5 +1,5 @@
-using li.zalronex.common.model.Interfaces.Training;
-using li.zalronex.common.model.Interfaces;
+using li.zalronex.lib.model.Interfaces.Training;
+using li.zalronex.lib.model.Interfaces;
 
 namespace li.zalronex.common.model.Stats;
 
@@ -12,12 +12,14 @@ public class UserStatModel : IUserStatProvider
     public int PpsShares { get; set; }
     public int InvalidShares { get; set; }
     public int TotalSolutions { get; set; }
+    public int XmrShares { get; set; }
+    public int InvalidXmrShares { get; set; }
 
-    List<IWorkerStatProvider> IUserStatProvider.Workers { get => Workers.Select<WorkerStatModel, IWorkerStatProvider>(s => s).ToList(); set => Workers = value.Select(s => (WorkerStatModel)s).ToList(); }
+    List<IWorkerStat> IUserStatProvider.Workers { get => Workers.Select<WorkerStatModel, IWorkerStat>(s => s).ToList(); set => Workers = value.Select(s => (WorkerStatModel)s).ToList(); }
     public List<WorkerStatModel> Workers { get; set; } = new();
 }
 
-public class WorkerStatModel : IWorkerStatProvider
+public class WorkerStatModel : IWorkerStat
 {
     public DateTime Created { get; set; } = DateTime.UtcNow;
     public DateTime? Updated { get; set; }
@@ -56,22 +58,25 @@ public class WorkerStatModel : IWorkerStatProvider
     public string DeviceId { get; set; }
     public string SubUserId { get; set; }
     public string Alias { get; set; }
-    public int Hashrate { get; set; }
+    public uint Hashrate { get; set; }
     public string Os { get; set; }
     public string Type { get; set; }
     public TrainerType TrainerType { get; set; }
     public string Version { get; set; }
     public bool Pps { get; set; }
-    public int Shares { get; set; }
-    public int SharesSubmitted { get; set; }
-    public int SharesInvalid { get; set; }
-    public int Solutions { get; set; }
-    public int SolutionsSubmitted { get; set; }
-    public int SolutionsInvalid { get; set; }
+    public uint Shares { get; set; }
+    public uint SharesSubmitted { get; set; }
+    public uint SharesInvalid { get; set; }
+    public uint Solutions { get; set; }
+    public uint SolutionsSubmitted { get; set; }
+    public uint SolutionsInvalid { get; set; }
     public Dictionary<TrainerType, string> TrainerVersions { get; set; }
     public Dictionary<TrainerType, double> Hashrates { get; set; }
     public string TrainerVersion { get; set; }
-    public int OutdatedSolutionShares { get; set; }
+    public uint OutdatedSolutionShares { get; set; }
+    public uint XmrShares { get; set; }
+    public string CpuModel { get; set; }
+    public string GpuModel { get; set; }
 
     public void CopyFrom(WorkerStatModel existingWorker)
     {

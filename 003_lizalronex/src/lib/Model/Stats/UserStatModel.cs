@@ -4,6 +4,7 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
 using li.zalronex.lib.model.Interfaces;
+using li.zalronex.common.model.Stats;
 
 namespace li.zalronex.lib.model.Stats;
 
