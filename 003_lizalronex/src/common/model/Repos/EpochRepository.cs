@@ -1,5 +1,5 @@
 using li.zalronex.common.model.Configuration;
-using li.zalronex.lib.model.Interfaces;
+using li.zalronex.common.model.Interfaces;
 using Microsoft.Extensions.Options;
 using MongoDB.Driver;
 
