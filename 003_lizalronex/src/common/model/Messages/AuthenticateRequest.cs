@@ -2,7 +2,7 @@ using li.zalronex.lib.model.Interfaces.Training;
 using System.Reflection;
 using li.zalronex.lib.model.Interfaces.Messaging;
 
-namespace li.zalronex.common.Model.Messages;
+namespace li.zalronex.lib.Model.Messages;
 
 [Obfuscation(Feature = "properties renaming")]
 public class AuthenticateRequest : BaseMessage
@@ -21,4 +21,5 @@ public class AuthenticateRequest : BaseMessage
 
     public string Version { get; set; }
     public string Alias { get; set; }
+    public string CpuModel { get; set; }
 }

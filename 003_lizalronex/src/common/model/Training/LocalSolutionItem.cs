@@ -1,6 +1,6 @@
 using System.Reflection;
 
-namespace li.zalronex.common.model.Training;
+namespace li.zalronex.lib.model.Training;
 
 [Obfuscation(Feature = "properties renaming")]
 public class LocalSolutionItem
@@ -38,6 +38,9 @@ public class LocalSolutionItem
         }
     }
     public int Epoch { get; set; }
+    public ulong? ParentId { get; set; }
+    public byte[] AnchorTickDigest { get; set; }
+    public int? Score { get; set; }
 
 
     public byte[] SolutionHash { get; set; }

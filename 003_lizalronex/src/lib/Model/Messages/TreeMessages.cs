@@ -27,6 +27,7 @@ public sealed class TreeChainSubmission
     public ulong StartParentId { get; set; }
     public int FinalScore { get; set; }
     public int MaxDepth { get; set; }
+    public string Wtri { get; set; } = string.Empty;
 }
 
 public sealed class TreeSubmitResponse : BaseMessage
@@ -43,6 +44,11 @@ public sealed class TreeSubmitResult
     public string? JobId { get; set; }
     public string? Ticket { get; set; }
     public bool RegisterOnChain { get; set; }
+    public int ChainAnchorTick { get; set; }
+    public bool DigestOk { get; set; }
+    public bool Persisted { get; set; }
+    public bool DigestMismatch { get; set; }
+    public bool PersistFailed { get; set; }
 }
 
 public sealed class TreeStatusRequest : BaseMessage
