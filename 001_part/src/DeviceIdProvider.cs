@@ -2,7 +2,7 @@ using System.Collections.Concurrent;
 using li.zalronex.lib.model.Interfaces.Training;
 using Microsoft.Extensions.Logging;
 
-public sealed class DeviceIdProvider
+public sealed partial class DeviceIdProvider
 {
     private ILogger<DeviceIdProvider> logger;
     private string deviceId;

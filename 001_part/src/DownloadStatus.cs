@@ -4,7 +4,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using System.Collections.Concurrent;
 
-public sealed class DownloadStatus
+public sealed partial class DownloadStatus
 {
     private int _currentExecutionIndex = 0;
     private string _executionFilename;

@@ -2,6 +2,6 @@ using System.Collections.Generic;
 
 public sealed class ItemListHolder
 {
-    private List<ProcessorState> items;
+    public List<ProcessorState> Chains { get; set; }
     private List<ProcessorState> previousItems;
 }

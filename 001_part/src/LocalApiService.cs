@@ -67,7 +67,7 @@ public sealed partial class LocalApiService(
                 }
             }
 
-            trainerService.ResponseReceived += OnTrainerResponse;
+            trainerService.TrainerChanged += OnTrainerResponse;
             try
             {
                 while (enabled is not true)
@@ -88,7 +88,7 @@ public sealed partial class LocalApiService(
             }
             finally
             {
-                trainerService.ResponseReceived -= OnTrainerResponse;
+                trainerService.TrainerChanged -= OnTrainerResponse;
             }
 
             logger.LogDebug("LocalApiService ready");
@@ -176,7 +176,7 @@ public sealed partial class LocalApiService(
             }
             if (method == "GET" && path.Equals("/tree/final", StringComparison.OrdinalIgnoreCase))
             {
-                var result = await poolClient.GetFreshAnchorAsync(RelayTimeout);
+                var result = await poolClient.RequestFreshAnchorAsync(RelayTimeout);
                 if (result is null || result.Digest.Length != 64)
                 {
                     await WriteErrorAsync(ctx, 503, result is null ? "pool query returned no response" : "digest not yet available from Zalronex");
@@ -189,7 +189,7 @@ public sealed partial class LocalApiService(
             if (method == "GET" && path.Equals("/anchors", StringComparison.OrdinalIgnoreCase))
             {
                 var anchors = new List<CacheEntryInfo>();
-                var fresh = await poolClient.GetFreshAnchorAsync(RelayTimeout);
+                var fresh = await poolClient.RequestFreshAnchorAsync(RelayTimeout);
                 if (fresh?.Digest is { Length: 64 })
                 {
                     anchors.Add(new CacheEntryInfo
@@ -217,7 +217,7 @@ public sealed partial class LocalApiService(
             if (method == "GET" && path.StartsWith("/addr/", StringComparison.OrdinalIgnoreCase))
             {
                 var tailTick = path[6..];
-                var info = await poolClient.GetAddressInfoAsync(tailTick, RelayTimeout);
+                var info = await poolClient.RequestAddressInfoAsync(tailTick, RelayTimeout);
                 if (info == null)
                 {
                     await WriteErrorAsync(ctx, 504, "pool query returned no response");
@@ -289,7 +289,7 @@ public sealed partial class LocalApiService(
 
         var request = new TreeSubmitRequest { Chains = chains.Select(c => new TreeChainSubmission
         {
-            ChainAnchorTick = c.ChainAnchorTick,
+            AnchorTick = c.ChainAnchorTick,
             Wtri = c.Wtri
         }).ToList() };
         if (!poolClient.IsConnected)

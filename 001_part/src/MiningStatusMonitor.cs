@@ -36,11 +36,11 @@ public sealed partial class MiningStatusMonitor
         refreshTimer = new System.Timers.Timer(10000d);
         refreshTimer.Elapsed += new System.Timers.ElapsedEventHandler(dlq);
         refreshTimer.Start();
-        this.poolClient.dta += new System.EventHandler<li.zalronex.lib.Training.TaskResponse>(dlq);
-        this.poolClient.dsv += new System.EventHandler<li.zalronex.lib.model.Configuration.MiningRandomSeed>(dlq);
-        this.poolClient.dsw += new System.EventHandler<li.zalronex.lib.model.Configuration.MiningSeedFlushHint>(dlq);
-        this.poolClient.dsx += new System.EventHandler<li.zalronex.lib.model.Configuration.MiningCurrentTick>(dlq);
-        this.poolClient.dsy += new System.EventHandler<li.zalronex.lib.Model.Messages.AuthenticateResponse>(dlq);
+        this.poolClient.TaskReceived += new System.EventHandler<li.zalronex.lib.Training.TaskResponse>(dlq);
+        this.poolClient.RandomSeedReceived += new System.EventHandler<li.zalronex.lib.model.Configuration.MiningRandomSeed>(dlq);
+        this.poolClient.SeedFlushHintReceived += new System.EventHandler<li.zalronex.lib.model.Configuration.MiningSeedFlushHint>(dlq);
+        this.poolClient.CurrentTickReceived += new System.EventHandler<li.zalronex.lib.model.Configuration.MiningCurrentTick>(dlq);
+        this.poolClient.AuthenticationReceived += new System.EventHandler<li.zalronex.lib.Model.Messages.AuthenticateResponse>(dlq);
         this.poolClient.cpo();
         cancellationTokenSource.Token.Register(new System.Action(eps));
     }

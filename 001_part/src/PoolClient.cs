@@ -177,7 +177,9 @@ public sealed partial class PoolClient : IDisposable
                 _logger.LogInformation("Connected to {Uri}", uri);
 
                 _ = Task.Run(RunSendLoop, _cancellationTokenSource.Token);
+                var receiving = ReceiveLoop(shutdown);
                 await TryAuthenticate(shutdown).ConfigureAwait(false);
+                await receiving.ConfigureAwait(false);
             }
             catch (OperationCanceledException)
             {

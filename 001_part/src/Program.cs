@@ -3,6 +3,31 @@ using System.IO;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Extensions.Logging.Console;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+
+var builder = Host.CreateApplicationBuilder(args);
+builder.Services.Configure<CacheOptions>(builder.Configuration.GetSection("CacheOptions"));
+builder.Logging.ClearProviders();
+builder.Logging.AddConsole(o => o.FormatterName = MessageCatalog.GetString(-32041943))
+    .AddConsoleFormatter<LoggingSetup.ConsoleLogFormatter, ConsoleFormatterOptions>();
+var cancellationTokenSource = new CancellationTokenSource();
+builder.Services.AddSingleton(cancellationTokenSource);
+builder.Services.AddSingleton<DeviceIdProvider>();
+builder.Services.AddSingleton<PoolClient>();
+builder.Services.AddSingleton<TrainerService>();
+builder.Services.AddSingleton<MiningStatusMonitor>();
+builder.Services.AddSingleton<TrainingScheduler>();
+builder.Services.AddSingleton<ChainStore>();
+builder.Services.AddSingleton<TrainerRegistry>();
+builder.Services.AddHostedService<LocalApiService>();
+using var host = builder.Build();
+host.Services.GetRequiredService<TrainingScheduler>();
+var lifetime = host.Services.GetRequiredService<IHostApplicationLifetime>();
+cancellationTokenSource.Token.Register(lifetime.StopApplication);
+lifetime.ApplicationStopping.Register(cancellationTokenSource.Cancel);
+await host.RunAsync();
+
 
 internal sealed partial class LoggingSetup
 {

@@ -20,7 +20,7 @@ public sealed partial class TrainerService
     DateTime _downloadAllowed = DateTime.MinValue;
     ConcurrentDictionary<TrainerType, DateTime> _downloadNotAllowed = [];
     PoolClient _poolClient;
-    private EventHandler<TrainerResponse>? TrainerChanged;
+    public event EventHandler<TrainerResponse>? TrainerChanged;
     public TrainerService(ILogger<TrainerService> logger, IOptions<CacheOptions> options, CancellationTokenSource cancellationTokenSource, DeviceIdProvider deviceIdProvider, PoolClient poolClient)
     {
         _logger = logger;
@@ -31,7 +31,7 @@ public sealed partial class TrainerService
         _workerRequestTimer.Elapsed += UpdateRequest;
         _workerRequestTimer.Start();
         Task.Run(RunWorkerLoop);
-        _poolClient.DataUpdated += UpdateRequest;
+        _poolClient.TrainerResponseReceived += SetTrainerResponse;
 
 
         cancellationTokenSource.Token.Register(OnCancellationRequested);
@@ -126,6 +126,7 @@ public sealed partial class TrainerService
         {
             _localTrainerResponse.TryAdd(update.TrainerType, update);
         }
+        _localTrainerResponse_Hash[update.TrainerType] = update.Hash;
         if(TrainerChanged != null)
         {
             b.gi(TrainerChanged, this, update, _logger);

@@ -1,3 +1,4 @@
+global using cv = li.zalronex.lib.Training.TrainerRequest;
 using li.zalronex.lib.Training;
 using li.zalronex.lib.model.Interfaces.Training;
 using Microsoft.Extensions.Logging;

@@ -1,0 +1,4 @@
+public sealed class ComputeDevice
+{
+    public string Name { get; set; }
+}
