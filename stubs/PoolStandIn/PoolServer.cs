@@ -2,12 +2,12 @@
 // It speaks the client's JSON-over-WebSocket messages on loopback and keeps its own small state:
 // epoch, tick and seed, the solutions and tree jobs submitted to it, the trainers it hands out.
 using System.Collections.Concurrent;
-using System.IO.Compression;
 using System.Net;
 using System.Net.WebSockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
+using li.zalronex.lib.Helper;
 using li.zalronex.lib.Model.Messages;
 using li.zalronex.lib.model.Configuration;
 using li.zalronex.lib.model.Interfaces.Messaging;
@@ -101,15 +101,12 @@ public sealed class PoolServer : IDisposable
             ctx.Response.Close();
             return;
         }
-        using var compressed = new MemoryStream();
-        using (var gzip = new GZipStream(compressed, CompressionLevel.Optimal, true))
-            gzip.Write(TrainerData(type));
         ctx.Response.ContentType = "application/gzip";
-        await ctx.Response.OutputStream.WriteAsync(compressed.ToArray());
+        await ctx.Response.OutputStream.WriteAsync(ZipHelper.CompressToGzip(TrainerText(type)));
         ctx.Response.Close();
     }
 
-    private byte[] TrainerData(TrainerType type) => Encoding.UTF8.GetBytes($"trainer {type} version {_trainerVersion}");
+    private string TrainerText(TrainerType type) => $"trainer {type} version {_trainerVersion}";
 
     private async Task Serve(HttpListenerContext ctx)
     {
@@ -199,7 +196,7 @@ public sealed class PoolServer : IDisposable
 
     private TrainerResponse Trainer(TrainerType type)
     {
-        var data = TrainerData(type);
+        var data = Encoding.UTF8.GetBytes(TrainerText(type));
         var byUrl = _trainerDelivery == "url" || (_trainerDelivery == "alternate" && Interlocked.Increment(ref _trainerResponses) % 2 == 0);
         return new TrainerResponse
         {
