@@ -1,4 +1,8 @@
+using System.Security.Cryptography;
+using System.Text;
 using li.zalronex.lib.Model.Messages;
+using li.zalronex.lib.model.Training;
+using li.zalronex.lib.Training;
 using li.zalronex.lib.model.Configuration;
 using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Extensions.Options;
@@ -7,9 +11,11 @@ using Xunit;
 
 public class PoolClientTests
 {
-    private static (PoolClient Client, CancellationTokenSource Stop) Connect(int port, string token)
+    private static (PoolClient Client, CancellationTokenSource Stop) Connect(int port, string token, CacheOptions? settings = null)
     {
-        var options = Options.Create(new CacheOptions { PoolAddress = $"ws://127.0.0.1:{port}/", AccessToken = token });
+        var options = Options.Create(settings ?? new CacheOptions());
+        options.Value.PoolAddress = $"ws://127.0.0.1:{port}/";
+        options.Value.AccessToken = token;
         var stop = new CancellationTokenSource();
         var devices = new DeviceIdProvider(NullLogger<DeviceIdProvider>.Instance, options);
         return (new PoolClient(NullLogger<PoolClient>.Instance, options, stop, devices), stop);
@@ -40,6 +46,51 @@ public class PoolClientTests
 
         Assert.False((await answer.Task.WaitAsync(TimeSpan.FromSeconds(15))).Success);
         Assert.False(client.IsAuthenticated);
+        stop.Cancel();
+    }
+
+    [Fact]
+    public async Task SubmittedSolutionIsScoredAndAWrongEpochIsRejected()
+    {
+        using var pool = new PoolServer(RunningProgram.FreePort(), "good", TimeSpan.FromSeconds(30));
+        var (client, stop) = Connect(pool.Port, "good");
+        var seed = new TaskCompletionSource();
+        client.RandomSeedReceived += (_, _) => seed.TrySetResult();
+        var rejected = new TaskCompletionSource<SolutionSubmitRejected>();
+        client.SolutionRejected += (_, r) => rejected.TrySetResult(r);
+        await seed.Task.WaitAsync(TimeSpan.FromSeconds(15));
+        var publicKey = RandomNumberGenerator.GetBytes(32);
+        byte[] solution = [.. RandomNumberGenerator.GetBytes(32), .. publicKey, .. Convert.FromHexString(pool.Seed)];
+
+        await client.SubmitSolution(new LocalSolutionItem(solution, pool.Epoch) { Score = 150 });
+        var info = await client.RequestAddressInfoAsync(Convert.ToHexString(publicKey), TimeSpan.FromSeconds(10));
+        Assert.Equal((150, true), (info!.BestScore, info.TargetReached));
+
+        await client.SubmitSolution(new LocalSolutionItem(solution, pool.Epoch + 1));
+        Assert.Contains("epoch", (await rejected.Task.WaitAsync(TimeSpan.FromSeconds(10))).Reason);
+        stop.Cancel();
+    }
+
+    [Theory]
+    [InlineData("inline")]
+    [InlineData("url")]
+    public async Task TrainerIsTakenOnceWhileItsHashStaysTheSame(string delivery)
+    {
+        using var pool = new PoolServer(RunningProgram.FreePort(), "good", TimeSpan.FromSeconds(30), trainerDelivery: delivery);
+        var settings = new CacheOptions { WorkerUpdateRequestInterval = 1, Trainer = { Cpu = true, CpuVersion = "AVX2" } };
+        var (client, stop) = Connect(pool.Port, "good", settings);
+        var trainers = new TrainerService(NullLogger<TrainerService>.Instance, Options.Create(settings), stop,
+            new DeviceIdProvider(NullLogger<DeviceIdProvider>.Instance, Options.Create(settings)), client);
+        var changes = new List<TrainerResponse>();
+        trainers.TrainerChanged += (_, t) => { lock (changes) changes.Add(t); };
+
+        await Task.Delay(TimeSpan.FromSeconds(5));
+
+        var type = settings.Trainer.CpuTrainerType;
+        var change = Assert.Single(changes);
+        Assert.Equal(type, change.TrainerType);
+        Assert.Equal($"trainer {type} version 1", Encoding.UTF8.GetString(change.Data));
+        Assert.True(trainers.HasTrainer);
         stop.Cancel();
     }
 }
