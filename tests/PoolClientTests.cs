@@ -93,4 +93,23 @@ public class PoolClientTests
         Assert.True(trainers.HasTrainer);
         stop.Cancel();
     }
+
+    [Fact]
+    public async Task ReconnectsAndAuthenticatesAgainWhenThePoolComesBack()
+    {
+        var port = RunningProgram.FreePort();
+        var pool = new PoolServer(port, "good", TimeSpan.FromSeconds(30));
+        var (client, stop) = Connect(pool.Port, "good");
+        var seeds = new System.Collections.Concurrent.BlockingCollection<string>();
+        client.RandomSeedReceived += (_, s) => seeds.Add(s.Seed);
+        Assert.True(seeds.TryTake(out var first, TimeSpan.FromSeconds(15)));
+
+        pool.Dispose();
+        using var restarted = new PoolServer(port, "good", TimeSpan.FromSeconds(30));
+
+        Assert.True(seeds.TryTake(out var second, TimeSpan.FromSeconds(30)));
+        Assert.Equal((pool.Seed, restarted.Seed), (first, second));
+        Assert.True(client.IsAuthenticated);
+        stop.Cancel();
+    }
 }
