@@ -33,12 +33,13 @@ public class MemoryCacheWithTracking : IDisposable
                 PostEvictionCallbacks = {new PostEvictionCallbackRegistration
                 {
                     // Runs when an entry leaves the cache. It takes the same lock, so the set is
-                    // never changed concurrently.
+                    // never changed concurrently; a key set again meanwhile stays listed.
                     EvictionCallback = (evictedKey, evictedValue, reason, state) =>
                     {
                         lock (_lock)
                         {
-                            _keys.Remove(evictedKey.ToString());
+                            if (!_cache.TryGetValue(evictedKey, out _))
+                                _keys.Remove(evictedKey.ToString());
                         }
                     }
                 }}

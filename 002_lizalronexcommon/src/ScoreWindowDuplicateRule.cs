@@ -24,7 +24,7 @@ public static class ScoreWindowDuplicateRule
     /// <summary>The bucket a <b>score stamp</b> falls in. Floored, so instants before the origin round down.</summary>
     public static long BucketOf(DateTime whenUtc)
     {
-        var seconds    = (long)(whenUtc - BucketOrigin).TotalSeconds;
+        var seconds    = (long)Math.Floor((whenUtc - BucketOrigin).TotalSeconds);
         var windowSecs = WindowSeconds;
         return seconds < 0 ? (seconds - windowSecs + 1) / windowSecs : seconds / windowSecs;
     }
