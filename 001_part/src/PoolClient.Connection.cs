@@ -67,7 +67,7 @@ public sealed partial class PoolClient
         switch (type)
         {
             case MessageType.AuthenticateResponse:
-                var auth = Read<AuthenticateResponse>(message);
+                var auth = Read<AuthenticateResponse>(document.RootElement);
                 _isAuthenticated = auth.Success;
                 if (auth.Success)
                     _logger.LogInformation("Authenticated at pool");
@@ -78,65 +78,65 @@ public sealed partial class PoolClient
                     _sendSignal.Release();
                 break;
             case MessageType.MiningRandomSeed:
-                var seed = Read<MiningRandomSeed>(message);
+                var seed = Read<MiningRandomSeed>(document.RootElement);
                 _logger.LogInformation("Random seed {Seed} for epoch {Epoch}", seed.Seed, seed.Epoch);
                 RandomSeedReceived?.Invoke(this, seed);
                 break;
             case MessageType.MiningSeedFlushHint:
-                var hint = Read<MiningSeedFlushHint>(message);
+                var hint = Read<MiningSeedFlushHint>(document.RootElement);
                 _logger.LogInformation("Seed flush hint at tick {Tick}", hint.Tick);
                 SeedFlushHintReceived?.Invoke(this, hint);
                 break;
             case MessageType.MiningCurrentTick:
-                var tick = Read<MiningCurrentTick>(message);
+                var tick = Read<MiningCurrentTick>(document.RootElement);
                 _logger.LogInformation("Current tick {Tick}", tick.Tick);
                 CurrentTickReceived?.Invoke(this, tick);
                 break;
             case MessageType.WorkerResponse:
-                var trainer = Read<TrainerResponse>(message);
+                var trainer = Read<TrainerResponse>(document.RootElement);
                 _logger.LogInformation("Trainer response for {TrainerType}", trainer.TrainerType);
                 TrainerResponseReceived?.Invoke(this, trainer);
                 break;
             case MessageType.TaskResponse:
-                var task = Read<TaskResponse>(message);
+                var task = Read<TaskResponse>(document.RootElement);
                 _logger.LogInformation("Task for epoch {Epoch} received", task.Epoch);
                 TaskReceived?.Invoke(this, task);
                 break;
             case MessageType.ClientVersionCheckResponse:
-                VersionCheckReceived?.Invoke(this, Read<ClientVersionCheckResponse>(message));
+                VersionCheckReceived?.Invoke(this, Read<ClientVersionCheckResponse>(document.RootElement));
                 break;
             case MessageType.AntColonyMiningInfoUpdate:
-                MiningInfoUpdated?.Invoke(this, Read<AntColonyMiningInfoUpdate>(message));
+                MiningInfoUpdated?.Invoke(this, Read<AntColonyMiningInfoUpdate>(document.RootElement));
                 break;
             case MessageType.AntColonyMinerConfigUpdate:
-                MinerConfigUpdated?.Invoke(this, Read<AntColonyMinerConfigUpdate>(message));
+                MinerConfigUpdated?.Invoke(this, Read<AntColonyMinerConfigUpdate>(document.RootElement));
                 break;
             case MessageType.AntColonyParentResponse:
-                ParentResponseReceived?.Invoke(this, Read<AntColonyParentResponse>(message));
+                ParentResponseReceived?.Invoke(this, Read<AntColonyParentResponse>(document.RootElement));
                 break;
             case MessageType.AntColonyParentAssignment:
-                ParentAssignmentReceived?.Invoke(this, Read<AntColonyParentAssignment>(message));
+                ParentAssignmentReceived?.Invoke(this, Read<AntColonyParentAssignment>(document.RootElement));
                 break;
             case MessageType.SolutionSubmitRejected:
-                var rejected = Read<SolutionSubmitRejected>(message);
+                var rejected = Read<SolutionSubmitRejected>(document.RootElement);
                 _logger.LogWarning("Solution rejected: {Reason}", rejected.Reason);
                 SolutionRejected?.Invoke(this, rejected);
                 break;
             case MessageType.TreeSubmitResponse:
-                _treeSubmitWaiter?.TrySetResult(Read<TreeSubmitResponse>(message));
+                _treeSubmitWaiter?.TrySetResult(Read<TreeSubmitResponse>(document.RootElement));
                 break;
             case MessageType.TreeStatusResponse:
-                var status = Read<TreeStatusResponse>(message);
+                var status = Read<TreeStatusResponse>(document.RootElement);
                 if (_treeStatusWaiters.TryGetValue(status.JobId, out var statusWaiter))
                     statusWaiter.TrySetResult(status);
                 break;
             case MessageType.AddressInfoResponse:
-                var info = Read<AddressInfoResponse>(message);
+                var info = Read<AddressInfoResponse>(document.RootElement);
                 if (_addressInfoWaiters.TryGetValue(info.Pubkey, out var infoWaiter))
                     infoWaiter.TrySetResult(info);
                 break;
             case MessageType.FreshAnchorResponse:
-                _freshAnchorWaiter?.TrySetResult(Read<FreshAnchorResponse>(message));
+                _freshAnchorWaiter?.TrySetResult(Read<FreshAnchorResponse>(document.RootElement));
                 break;
             default:
                 _logger.LogDebug("Unhandled message type {MessageType}", type);
@@ -144,5 +144,5 @@ public sealed partial class PoolClient
         }
     }
 
-    private static T Read<T>(string message) => JsonSerializer.Deserialize<T>(message, JsonOptions);
+    private static T Read<T>(JsonElement element) => element.Deserialize<T>(JsonOptions);
 }
