@@ -8,6 +8,8 @@ public sealed partial class TrainerService
 {
     public bool HasTrainer => !_localTrainerResponse.IsEmpty;
 
+    public IReadOnlyCollection<TrainerType> TrainerTypes => (IReadOnlyCollection<TrainerType>)_localTrainerResponse.Keys;
+
     private void UpdateRequest(object? sender, ElapsedEventArgs e) => UpdateRequest();
 
     private void UpdateRequest()
