@@ -36,7 +36,7 @@ public class LoggingTests
     [Fact]
     public void LogInformationToServerReachesTheSeqServer()
     {
-        using var seq = new SeqServer(18000 + Environment.ProcessId % 1000);
+        using var seq = new SeqServer(RunningProgram.FreePort());
         var config = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
         {
             ["Seq:ServerUrl"] = seq.Url,
@@ -80,7 +80,7 @@ public class LoggingTests
     [Fact]
     public void ElnetixAddLoggingAddsSeqOnlyWhenAnApiKeyIsConfigured()
     {
-        using var seq = new SeqServer(17000 + Environment.ProcessId % 1000);
+        using var seq = new SeqServer(RunningProgram.FreePort());
         var configured = Config(("Seq:ServerUrl", seq.Url), ("Seq:ApiKey", "k"));
         using (var sp = new ServiceCollection().AddSingleton(configured).ElnetixAddLogging().BuildServiceProvider())
         {

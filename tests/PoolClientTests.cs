@@ -24,7 +24,7 @@ public class PoolClientTests
     [Fact]
     public async Task ConnectsAuthenticatesAndReceivesTheSeed()
     {
-        using var pool = new PoolServer(19000 + Environment.ProcessId % 1000, "good", TimeSpan.FromSeconds(1));
+        using var pool = new PoolServer(RunningProgram.FreePort(), "good", TimeSpan.FromSeconds(1));
         var (client, stop) = Connect(pool.Port, "good");
         var seed = new TaskCompletionSource<MiningRandomSeed>();
         client.RandomSeedReceived += (_, s) => seed.TrySetResult(s);
@@ -39,7 +39,7 @@ public class PoolClientTests
     [Fact]
     public async Task WrongTokenIsRefused()
     {
-        using var pool = new PoolServer(19500 + Environment.ProcessId % 400, "good", TimeSpan.FromSeconds(1));
+        using var pool = new PoolServer(RunningProgram.FreePort(), "good", TimeSpan.FromSeconds(1));
         var (client, stop) = Connect(pool.Port, "bad");
         var answer = new TaskCompletionSource<AuthenticateResponse>();
         client.AuthenticationReceived += (_, a) => answer.TrySetResult(a);
