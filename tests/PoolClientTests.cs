@@ -105,11 +105,16 @@ public class PoolClientTests
         Assert.True(seeds.TryTake(out var first, TimeSpan.FromSeconds(15)));
 
         pool.Dispose();
+        while (client.IsConnected) await Task.Delay(20);
+        var queued = Enumerable.Range(1, 3).Select(i => client.RequestAddressInfoAsync(new string((char)('a' + i), 60), TimeSpan.FromSeconds(30))).ToList();
+        client.cpo();
         using var restarted = new PoolServer(port, "good", TimeSpan.FromSeconds(30));
+        while (!client.IsConnected) await Task.Delay(20);
 
-        Assert.True(seeds.TryTake(out var second, TimeSpan.FromSeconds(30)));
+        Assert.True(seeds.TryTake(out var second, TimeSpan.FromSeconds(3)));
         Assert.Equal((pool.Seed, restarted.Seed), (first, second));
         Assert.True(client.IsAuthenticated);
+        Assert.All(await Task.WhenAll(queued), Assert.NotNull);
         stop.Cancel();
     }
 }

@@ -174,6 +174,7 @@ public class PoolDownTests(RunningProgram program) : IClassFixture<RunningProgra
     {
         program.Pool.Dispose();
         await Task.Delay(1000);
+        Assert.Equal("disconnected", (await program.Send(HttpMethod.Get, "/app")).Body.GetProperty("Status").GetString());
         var answers = await Task.WhenAll(
             program.Send(HttpMethod.Get, "/tree/final"),
             program.Send(HttpMethod.Get, "/addr/ABCD"),

@@ -52,7 +52,7 @@ public sealed partial class LocalApiService
 
     private string? GetIdentity() => _miningStatusMonitor.CurrentTask?.Identity;
 
-    private string GetStatus() => _miningStatusMonitor.IsAuthenticated ? "authenticated" : poolClient.IsConnected ? "connected" : "disconnected";
+    private string GetStatus() => poolClient.IsAuthenticated ? "authenticated" : poolClient.IsConnected ? "connected" : "disconnected";
 
     private CacheEntryInfo? GetCachedAnchor() => _chainStore.Latest;
 

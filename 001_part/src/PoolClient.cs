@@ -80,12 +80,16 @@ public sealed partial class PoolClient : IDisposable
             {
                 await _sendSignal.WaitAsync(token).ConfigureAwait(false);
 
+                var skipped = 0;
                 while (_sendQueue.TryDequeue(out var item))
                 {
                     if (!_isAuthenticated && item is not AuthenticateRequest)
                     {
                         _logger.LogDebug("Skip sending; message {MessageType} (not authenticated)", (item as IBaseMessage)?.MessageType.ToString() ?? item.GetType().Name);
                         _sendQueue.Enqueue(item);
+                        // Go once round the queue, so that an AuthenticateRequest queued behind skipped items goes out at once.
+                        if (++skipped < _sendQueue.Count)
+                            continue;
                         // Backoff to avoid a tight loop when items keep cycling due to connection state changes.
                         await Task.Delay(50, token).ConfigureAwait(false);
                         break;
