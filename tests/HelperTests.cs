@@ -163,6 +163,21 @@ public class HelperTests
     }
 
     [Fact]
+    public void TreeNodeMatchByScoreSkipsAChildBelowTheFloor()
+    {
+        Tnm.Candidate[] kids = [new(1, 510, 42, 500), new(2, 530, 40, 500), new(3, 540, 42, 600), new(4, 550, 30, 600)];
+        Assert.Equal(new Tnm.Selection(K.ByScore, kids[2], 1, 4), Tnm.Select(kids, 520, 42, 500));
+    }
+
+    [Fact]
+    public void ManualSubmitCsvTakesAHeaderNamedByAnyPubkeyAlias()
+    {
+        var r = Csv.Parse($"nonce,pk,seed,digest\n{Hex('A')},{Hex('B')},{Hex('C')},{Hex('D')}", 3);
+        Assert.False(r.HasErrors);
+        Assert.Equal(new ManualSubmitCsvRow(2, 3, Hex('B'), Hex('A'), Hex('C'), Hex('D'), 0, null), Assert.Single(r.Rows));
+    }
+
+    [Fact]
     public void ManualSubmitCsvParsesPositionalAndHeaderedRows()
     {
         Assert.Empty(Csv.Parse("  \n", 5).Rows);

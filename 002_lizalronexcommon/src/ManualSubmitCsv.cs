@@ -223,10 +223,8 @@ public static class ManualSubmitCsv
     }
 
     private static bool LooksLikeHeader(string[] fields)
-        => fields.Any(f => f.Trim().Trim('"').Replace("_", "").Replace(" ", "")
-                .Equals("pubkey", StringComparison.OrdinalIgnoreCase)
-            || f.Trim().Trim('"').Replace("_", "").Replace(" ", "")
-                .Equals("publickey", StringComparison.OrdinalIgnoreCase));
+        => fields.Any(f => HeaderAliases.TryGetValue(f.Trim().Trim('"').Replace("_", "").Replace(" ", ""), out var canonical)
+                && canonical == "pubkey");
 
     /// <summary>
     /// Maps each header column to its canonical field name; unknown columns map to <c>""</c> (ignored)

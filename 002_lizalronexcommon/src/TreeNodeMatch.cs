@@ -48,7 +48,7 @@ namespace li.zalronex.common
             {
                 var byScore = new List<Candidate>();
                 foreach (var c in childrenOfParent)
-                    if ((int)c.Score == want)
+                    if (IsOurs(c.SelfTick, c.Score, floorTick, want))
                         byScore.Add(c);
 
                 if (byScore.Count == 0)
