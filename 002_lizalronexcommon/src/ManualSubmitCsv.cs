@@ -223,8 +223,7 @@ public static class ManualSubmitCsv
     }
 
     private static bool LooksLikeHeader(string[] fields)
-        => fields.Any(f => HeaderAliases.TryGetValue(f.Trim().Trim('"').Replace("_", "").Replace(" ", ""), out var canonical)
-                && canonical == "pubkey");
+        => MapHeader(fields, out _).Contains("pubkey");
 
     /// <summary>
     /// Maps each header column to its canonical field name; unknown columns map to <c>""</c> (ignored)
