@@ -9,8 +9,6 @@ public sealed partial class MiningStatusMonitor
 
     public MiningRandomSeed RandomSeed => randomSeed;
 
-    public bool IsAuthenticated => statusFlag;
-
     public long CurrentTick { get; private set; }
 
     private void dlq(object sender, ElapsedEventArgs e)
