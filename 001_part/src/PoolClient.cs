@@ -90,8 +90,10 @@ public sealed partial class PoolClient : IDisposable
                         // Go once round the queue, so that an AuthenticateRequest queued behind skipped items goes out at once.
                         if (++skipped < _sendQueue.Count)
                             continue;
-                        // Backoff to avoid a tight loop when items keep cycling due to connection state changes.
+                        // Backoff to avoid a tight loop when items keep cycling due to connection state changes,
+                        // then poll again for the items put back.
                         await Task.Delay(50, token).ConfigureAwait(false);
+                        _sendSignal.Release();
                         break;
                     }
 
@@ -106,6 +108,7 @@ public sealed partial class PoolClient : IDisposable
                             _logger.LogDebug("WebSocket not open, backing off (attempt {Count})", _authFailureCount);
                         _sendQueue.Enqueue(item);
                         await Task.Delay(500, token).ConfigureAwait(false);
+                        _sendSignal.Release();
                         break;
                     }
 
@@ -117,6 +120,13 @@ public sealed partial class PoolClient : IDisposable
                     try
                     {
                         await ws.SendAsync(new ArraySegment<byte>(data), WebSocketMessageType.Text, true, token).ConfigureAwait(false);
+                    }
+                    catch
+                    {
+                        // Not sent: put it back, to go out after the next connection.
+                        _sendQueue.Enqueue(item);
+                        _sendSignal.Release();
+                        throw;
                     }
                     finally
                     {
