@@ -92,7 +92,7 @@ public sealed partial class TrainerService
                         }
                     }
                     _logger.LogTrace("Url: " + url);
-                    HttpClient client = new HttpClient();
+                    using HttpClient client = new HttpClient();
                     var data = await client.GetByteArrayAsync(url);
                     _logger.LogDebug($"Downloaded trainer model for {update.TrainerType} trainer...");
                     if (data != null)
@@ -114,7 +114,7 @@ public sealed partial class TrainerService
         }
         if (update == null)
         {
-            Thread.Sleep(60 * 1000);
+            await Task.Delay(60 * 1000);
             return;
         }
         _logger.LogDebug($"updating local trainer response for {update.TrainerType}");
