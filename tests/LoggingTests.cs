@@ -34,7 +34,7 @@ public class LoggingTests
         => new ConfigurationBuilder().AddInMemoryCollection(pairs.ToDictionary(p => p.Key, p => p.Value)).Build();
 
     [Fact]
-    public void LogInformationToServerReachesTheSeqServer()
+    public void LogInformationToServerReachesTheSeqServerAndLogsLocallyWithoutIt()
     {
         using var seq = new SeqServer(RunningProgram.FreePort());
         var config = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
@@ -48,6 +48,11 @@ public class LoggingTests
         Assert.True(seq.Received.TryTake(out var received, TimeSpan.FromSeconds(10)));
         Assert.Equal("test-key", received.ApiKey);
         Assert.Contains("42", received.Body);
+
+        // With the server gone the call returns and the entry is still logged locally.
+        var capture = new Capture();
+        capture.LogInformationToServer($"http://127.0.0.1:{RunningProgram.FreePort()}", null, "solution {Nonce} sent", 43);
+        Assert.Contains(capture.Entries, e => e.Level == LogLevel.Information && e.Text == "solution 43 sent");
     }
 
     [Fact]

@@ -177,8 +177,8 @@ public static class ElnetixLoggerExtension
 
         if (payload != null)
         {
-            // Dictionary.Add throws if a custom property or placeholder is already named Payload.
-            properties.Add("Payload", payload);
+            // The payload replaces a custom property or placeholder that is also named Payload.
+            properties["Payload"] = payload;
         }
 
         // Each entry is a single event with Information level, the unrendered template and a
@@ -203,10 +203,17 @@ public static class ElnetixLoggerExtension
             var content = JsonContent.Create(seqPayload,
                 new MediaTypeHeaderValue("application/json"));
 
-            // Blocks the calling thread until the post completes. A connection failure throws
-            // here, before the local entry below is written.
-            var result = client.PostAsync(seqUrl, content).GetAwaiter().GetResult();
-            var resString = result.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+            // Blocks the calling thread until the post completes. A server that cannot be reached
+            // is logged, and the local entry below is still written.
+            try
+            {
+                var result = client.PostAsync(seqUrl, content).GetAwaiter().GetResult();
+                var resString = result.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+            }
+            catch (Exception e) when (e is HttpRequestException or TaskCanceledException)
+            {
+                logger.LogWarning(e, "Could not send the log entry to {SeqUrl}", seqUrl);
+            }
         }
 
         // The entry is also written through the normal logger so console and other providers get

@@ -5,6 +5,7 @@ using System;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging.Console;
 using Microsoft.Extensions.DependencyInjection.Extensions;
+using System.Runtime.CompilerServices;
 
 namespace li.zalronex.common.Logging;
 
@@ -110,7 +111,7 @@ public static class ElnetixWebLoggerExtension
         {
             var descriptor = services[i];
             if (descriptor.ServiceType != typeof(ILoggerProvider)) continue;
-            if (descriptor.ImplementationType == typeof(ElnetixEnrichingLoggerProvider)) continue;
+            if (descriptor.ImplementationType == typeof(ElnetixEnrichingLoggerProvider) || Wrappers.TryGetValue(descriptor, out _)) continue;
 
             // The lambda captures the original descriptor so the wrapper can still build the real
             // provider. The original lifetime is kept.
@@ -118,8 +119,13 @@ public static class ElnetixWebLoggerExtension
                 typeof(ILoggerProvider),
                 sp => new ElnetixEnrichingLoggerProvider(MaterializeProvider(sp, descriptor)),
                 descriptor.Lifetime);
+            Wrappers.Add(services[i], null);
         }
     }
+
+    // The wrapping descriptors are factories with no implementation type, so they are known by
+    // reference and not wrapped again.
+    private static readonly ConditionalWeakTable<ServiceDescriptor, object> Wrappers = new();
 
     private static ILoggerProvider MaterializeProvider(IServiceProvider sp, ServiceDescriptor descriptor)
     {
