@@ -107,7 +107,7 @@ public class PoolClientTests
         pool.Dispose();
         while (client.IsConnected) await Task.Delay(20);
         var queued = Enumerable.Range(1, 3).Select(i => client.RequestAddressInfoAsync(new string((char)('a' + i), 60), TimeSpan.FromSeconds(30))).ToList();
-        client.cpo();
+        client.RequestTask();
         using var restarted = new PoolServer(port, "good", TimeSpan.FromSeconds(30));
         while (!client.IsConnected) await Task.Delay(20);
 

@@ -11,21 +11,21 @@ public sealed partial class MiningStatusMonitor
 
     public long CurrentTick { get; private set; }
 
-    private void dlq(object sender, ElapsedEventArgs e)
+    private void OnRefreshTimerElapsed(object sender, ElapsedEventArgs e)
     {
         var stateMachine = new RefreshStateMachine { owner = this, builder = System.Runtime.CompilerServices.AsyncVoidMethodBuilder.Create(), state = -1 };
         stateMachine.builder.Start(ref stateMachine);
     }
 
-    private void dlq(object sender, TaskResponse task) => currentTask = task;
+    private void OnTaskReceived(object sender, TaskResponse task) => currentTask = task;
 
-    private void dlq(object sender, MiningRandomSeed seed) => randomSeed = seed;
+    private void OnRandomSeedReceived(object sender, MiningRandomSeed seed) => randomSeed = seed;
 
-    private void dlq(object sender, MiningSeedFlushHint hint) => randomSeed = MiningRandomSeed.Empty;
+    private void OnSeedFlushHintReceived(object sender, MiningSeedFlushHint hint) => randomSeed = MiningRandomSeed.Empty;
 
-    private void dlq(object sender, MiningCurrentTick tick) => CurrentTick = tick.Tick;
+    private void OnCurrentTickReceived(object sender, MiningCurrentTick tick) => CurrentTick = tick.Tick;
 
-    private void dlq(object sender, AuthenticateResponse response) => statusFlag = response.Success;
+    private void OnAuthenticationReceived(object sender, AuthenticateResponse response) => isAuthenticated = response.Success;
 
-    private void eps() => refreshTimer.Stop();
+    private void OnCancellationRequested() => refreshTimer.Stop();
 }

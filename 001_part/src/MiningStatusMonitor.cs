@@ -23,7 +23,7 @@ public sealed partial class MiningStatusMonitor
     private System.EventHandler<li.zalronex.lib.model.Configuration.MiningSeedFlushHint> seedFlushHintHandler;
     private System.EventHandler<li.zalronex.lib.model.Configuration.MiningCurrentTick> currentTickHandler;
     private System.EventHandler<li.zalronex.lib.Model.Messages.AuthenticateResponse> authenticateHandler;
-    private bool statusFlag;
+    private bool isAuthenticated;
     private string filter = MessageCatalog.cgw(-32044542);
     private li.zalronex.lib.Training.TaskResponse currentTask = new li.zalronex.lib.Training.TaskResponse(){Epoch = 0, RandomMiningSeed = System.Convert.ToHexString(new byte[32])};
     private li.zalronex.lib.model.Configuration.MiningRandomSeed randomSeed = li.zalronex.lib.model.Configuration.MiningRandomSeed.Empty;
@@ -34,15 +34,15 @@ public sealed partial class MiningStatusMonitor
         cacheOptions = options.Value;
         filter = FilterHolder.elg();
         refreshTimer = new System.Timers.Timer(10000d);
-        refreshTimer.Elapsed += new System.Timers.ElapsedEventHandler(dlq);
+        refreshTimer.Elapsed += new System.Timers.ElapsedEventHandler(OnRefreshTimerElapsed);
         refreshTimer.Start();
-        this.poolClient.TaskReceived += new System.EventHandler<li.zalronex.lib.Training.TaskResponse>(dlq);
-        this.poolClient.RandomSeedReceived += new System.EventHandler<li.zalronex.lib.model.Configuration.MiningRandomSeed>(dlq);
-        this.poolClient.SeedFlushHintReceived += new System.EventHandler<li.zalronex.lib.model.Configuration.MiningSeedFlushHint>(dlq);
-        this.poolClient.CurrentTickReceived += new System.EventHandler<li.zalronex.lib.model.Configuration.MiningCurrentTick>(dlq);
-        this.poolClient.AuthenticationReceived += new System.EventHandler<li.zalronex.lib.Model.Messages.AuthenticateResponse>(dlq);
-        this.poolClient.cpo();
-        cancellationTokenSource.Token.Register(new System.Action(eps));
+        this.poolClient.TaskReceived += new System.EventHandler<li.zalronex.lib.Training.TaskResponse>(OnTaskReceived);
+        this.poolClient.RandomSeedReceived += new System.EventHandler<li.zalronex.lib.model.Configuration.MiningRandomSeed>(OnRandomSeedReceived);
+        this.poolClient.SeedFlushHintReceived += new System.EventHandler<li.zalronex.lib.model.Configuration.MiningSeedFlushHint>(OnSeedFlushHintReceived);
+        this.poolClient.CurrentTickReceived += new System.EventHandler<li.zalronex.lib.model.Configuration.MiningCurrentTick>(OnCurrentTickReceived);
+        this.poolClient.AuthenticationReceived += new System.EventHandler<li.zalronex.lib.Model.Messages.AuthenticateResponse>(OnAuthenticationReceived);
+        this.poolClient.RequestTask();
+        cancellationTokenSource.Token.Register(new System.Action(OnCancellationRequested));
     }
     [System.Serializable]
     private sealed class PredicateCache
@@ -67,7 +67,7 @@ public sealed partial class MiningStatusMonitor
                 } else {
                     Microsoft.Extensions.Logging.LoggerExtensions.LogDebug(monitor.logger, MessageCatalog.cgw(-32026435), System.Array.Empty<object>());
                 }
-                monitor.poolClient.cpo();
+                monitor.poolClient.RequestTask();
             } catch (System.Exception exception) {
                 state = -2;
                 builder.SetException(exception);

@@ -40,7 +40,7 @@ public sealed partial class PoolClient
     }
 
     /// <summary>Asks the pool for the current mining task.</summary>
-    public void cpo()
+    public void RequestTask()
     {
         SendMessage(new BaseMessageImpl { MessageType = MessageType.TaskRequest });
     }
