@@ -21,10 +21,10 @@ public sealed partial class PoolClient : IDisposable
     private readonly SemaphoreSlim _sendSignal = new(0);
     private readonly SemaphoreSlim _webSocketSendLock = new(1, 1);
     private readonly ILogger _logger;
-    private readonly CacheOptions _configurationService;
+    private readonly CacheOptions _options;
     private readonly CancellationTokenSource _cancellationTokenSource;
     private readonly Task _connectionLoop;
-    private int _authFailureCount;
+    private int _socketNotOpenCount;
     private Task? _updateDownloadTask;
     private readonly SemaphoreSlim _submitResponseLock = new(1, 1);
     private TaskCompletionSource<TreeSubmitResponse>? _treeSubmitWaiter;
@@ -34,7 +34,7 @@ public sealed partial class PoolClient : IDisposable
         = new(StringComparer.OrdinalIgnoreCase);
     private readonly ConcurrentDictionary<string, TaskCompletionSource<AddressInfoResponse>> _addressInfoWaiters
         = new(StringComparer.OrdinalIgnoreCase);
-    private readonly DeviceIdProvider _deviceService;
+    private readonly DeviceIdProvider _deviceIdProvider;
 
     public event EventHandler<MiningRandomSeed>? RandomSeedReceived;
     public event EventHandler<MiningSeedFlushHint>? SeedFlushHintReceived;
@@ -50,14 +50,14 @@ public sealed partial class PoolClient : IDisposable
     public event EventHandler<SolutionSubmitRejected>? SolutionRejected;
 
     public PoolClient(ILogger<PoolClient> logger,
-        IOptions<CacheOptions> configurationOptions,
+        IOptions<CacheOptions> options,
         CancellationTokenSource cancellationTokenSource,
-        DeviceIdProvider deviceService)
+        DeviceIdProvider deviceIdProvider)
     {
         _cancellationTokenSource = cancellationTokenSource;
         _logger = logger;
-        _configurationService = configurationOptions.Value;
-        _deviceService = deviceService;
+        _options = options.Value;
+        _deviceIdProvider = deviceIdProvider;
         _connectionLoop = Task.Run(RunConnectionLoop);
     }
 
@@ -101,18 +101,18 @@ public sealed partial class PoolClient : IDisposable
                     var ws = _webSocket;
                     if (ws is not { State: WebSocketState.Open })
                     {
-                        _authFailureCount++;
-                        if (_authFailureCount > 5)
+                        _socketNotOpenCount++;
+                        if (_socketNotOpenCount > 5)
                             _logger.LogWarning("Pool not responding — backing off to 500ms delay");
-                        else if (_authFailureCount > 2)
-                            _logger.LogDebug("WebSocket not open, backing off (attempt {Count})", _authFailureCount);
+                        else if (_socketNotOpenCount > 2)
+                            _logger.LogDebug("WebSocket not open, backing off (attempt {Count})", _socketNotOpenCount);
                         _sendQueue.Enqueue(item);
                         await Task.Delay(500, token).ConfigureAwait(false);
                         _sendSignal.Release();
                         break;
                     }
 
-                    _authFailureCount = 0; // reset on successful send path
+                    _socketNotOpenCount = 0; // reset on successful send path
                     var payload = GetJsonMessage(item);
                     _logger.LogTrace("Sending {Payload}", item is AuthenticateRequest ? nameof(AuthenticateRequest) : payload);
                     var data = Encoding.UTF8.GetBytes(payload);
@@ -148,18 +148,18 @@ public sealed partial class PoolClient : IDisposable
 
     private async Task ConnectLoop(CancellationToken shutdown)
     {
-        _logger.LogInformation("Connecting to {poolAddress}", _configurationService.PoolAddress);
+        _logger.LogInformation("Connecting to {poolAddress}", _options.PoolAddress);
 
         while (!shutdown.IsCancellationRequested)
         {
             Uri uri;
             try
             {
-                uri = new Uri(_configurationService.PoolAddress);
+                uri = new Uri(_options.PoolAddress);
             }
             catch (Exception e)
             {
-                _logger.LogError(e, "Could not create Uri for pool address {PoolAddress}", _configurationService.PoolAddress);
+                _logger.LogError(e, "Could not create Uri for pool address {PoolAddress}", _options.PoolAddress);
                 _cancellationTokenSource.Cancel();
                 throw;
             }
@@ -171,7 +171,7 @@ public sealed partial class PoolClient : IDisposable
                 _webSocket?.Abort();
                 _webSocket?.Dispose();
                 _webSocket = new ClientWebSocket();
-                _webSocket.Options.SetRequestHeader("User-Agent", _configurationService.UserAgent);
+                _webSocket.Options.SetRequestHeader("User-Agent", _options.UserAgent);
                 _logger.LogInformation("Connecting to {Uri}", uri);
                 using (var connectionTimeout = CancellationTokenSource.CreateLinkedTokenSource(shutdown))
                 {
@@ -291,15 +291,15 @@ public sealed partial class PoolClient : IDisposable
                 _logger.LogDebug("Sending authentication request, attempt {Attempt}", attempt + 1);
                 await SendMessage(new AuthenticateRequest
                     {
-                        Token = _configurationService.AccessToken,
-                        DeviceId = _deviceService.GetDeviceId(),
-                        Alias = _configurationService.Alias,
+                        Token = _options.AccessToken,
+                        DeviceId = _deviceIdProvider.GetDeviceId(),
+                        Alias = _options.Alias,
                         Version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version?.ToString(),
-                        Os = _deviceService.GetOperatingSystem(),
-                        Pps = _configurationService.Pps,
-                        PayoutId = _configurationService.ZalronexAddress,
-                        TrainerType = _configurationService.Trainer.Cpu ? _configurationService.Trainer.CpuTrainerType : _configurationService.Trainer.GpuTrainerType,
-                        CpuModel = _configurationService.Trainer.Cpu ? FilterHolder.GetCpuModel() : null
+                        Os = _deviceIdProvider.GetOperatingSystem(),
+                        Pps = _options.Pps,
+                        PayoutId = _options.ZalronexAddress,
+                        TrainerType = _options.Trainer.Cpu ? _options.Trainer.CpuTrainerType : _options.Trainer.GpuTrainerType,
+                        CpuModel = _options.Trainer.Cpu ? FilterHolder.GetCpuModel() : null
                     })
                     .ConfigureAwait(false);
 
@@ -324,7 +324,7 @@ public sealed partial class PoolClient : IDisposable
 
     public async Task<SubmitSolutionRequest> SubmitSolution(LocalSolutionItem lsi)
     {
-        var newMsg = new SubmitSolutionRequest(_deviceService.GetDeviceId())
+        var newMsg = new SubmitSolutionRequest(_deviceIdProvider.GetDeviceId())
         {
             MessageVersion = 1,
             PublicKey = lsi.GetPublicKey(),
