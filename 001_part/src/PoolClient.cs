@@ -326,7 +326,7 @@ public sealed partial class PoolClient : IDisposable
     {
         var newMsg = new SubmitSolutionRequest(_deviceIdProvider.GetDeviceId())
         {
-            MessageVersion = 1,
+            MessageVersion = SubmitSolutionRequest.ScoreAwareMessageVersion,
             PublicKey = lsi.GetPublicKey(),
             Solution = lsi.GetNonce(),
             Epoch = lsi.Epoch,
