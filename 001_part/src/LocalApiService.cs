@@ -216,8 +216,8 @@ public sealed partial class LocalApiService(
             }
             if (method == "GET" && path.StartsWith("/addr/", StringComparison.OrdinalIgnoreCase))
             {
-                var tailTick = path[6..];
-                var info = await poolClient.RequestAddressInfoAsync(tailTick, RelayTimeout);
+                var pubkey = path[6..];
+                var info = await poolClient.RequestAddressInfoAsync(pubkey, RelayTimeout);
                 if (info == null)
                 {
                     await WriteErrorAsync(ctx, 504, "pool query returned no response");
@@ -234,8 +234,8 @@ public sealed partial class LocalApiService(
             }
             if (method == "GET" && path.StartsWith("/tree/state/", StringComparison.OrdinalIgnoreCase))
             {
-                var tailTick = path[12..];
-                var status = await poolClient.GetTreeStatusAsync(tailTick, RelayTimeout);
+                var jobId = path[12..];
+                var status = await poolClient.GetTreeStatusAsync(jobId, RelayTimeout);
                 if (status is null)
                 {
                     await WriteErrorAsync(ctx, 504, "pool query returned no response");
