@@ -25,11 +25,11 @@ public sealed partial class LocalApiService(
 
     private static readonly TimeSpan ReadinessPollInterval = TimeSpan.FromSeconds(10);
 
-    private const int TreeSubmitMaxChains = 32;
+    private const int TreeSubmitMaxChains = TreeSubmitLimits.MaxChainsPerRequest;
 
     private const int TreeSubmitMaxPerChainBytes = 512;
 
-    private const int TreeSubmitMaxTotalBytes = 524_288;
+    private const int TreeSubmitMaxTotalBytes = TreeSubmitLimits.MaxWireBytes;
 
     private readonly CacheOptions _opts = options.Value;
 
