@@ -1,4 +1,5 @@
 using System.Reflection;
+using li.zalronex.common;
 
 namespace li.zalronex.lib.model.Training;
 
@@ -51,7 +52,7 @@ public class LocalSolutionItem
 
     public byte[] GetNonce()
     {
-        if (SolutionHash.Length != 96)
+        if (SolutionHash.Length != AntColonyConst.LegacySolutionSize)
         {
             throw new Exception("Invalid Hash Length");
         }
@@ -64,7 +65,7 @@ public class LocalSolutionItem
 
     public byte[] GetPublicKey()
     {
-        if (SolutionHash.Length != 96)
+        if (SolutionHash.Length != AntColonyConst.LegacySolutionSize)
         {
             throw new Exception("Invalid Hash Length");
         }
@@ -77,7 +78,7 @@ public class LocalSolutionItem
 
     public byte[] GetRandomSeed()
     {
-        if (SolutionHash.Length != 96)
+        if (SolutionHash.Length != AntColonyConst.LegacySolutionSize)
         {
             throw new Exception("Invalid Hash Length");
         }
@@ -85,6 +86,6 @@ public class LocalSolutionItem
         {
             return [];
         }
-        return SolutionHash.Skip(32 * 2).Take(32).ToArray();
+        return SolutionHash.Skip(AntColonyConst.MiningSeedOffset).Take(32).ToArray();
     }
 }
