@@ -8,8 +8,7 @@ public class TaskResponse : BaseMessage, ITaskResponse
 {
     public static int GetMaxKeepDuration()
     {
-        var rnd = new Random();
-        return rnd.Next(Convert.ToInt32(ITaskResponse.MiningKeepSeedDuration), Convert.ToInt32(ITaskResponse.MiningKeepSeedDuration * 1.5));
+        return new Random().Next(ITaskResponse.MiningKeepSeedDuration, Convert.ToInt32(ITaskResponse.MiningKeepSeedDuration * 1.5));
     }
 
     public TaskResponse() : base(MessageType.TaskResponse)

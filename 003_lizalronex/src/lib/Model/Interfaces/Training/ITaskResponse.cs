@@ -17,7 +17,7 @@ namespace li.zalronex.lib.model.Interfaces.Training
 
         public static int GetMaxKeepDuration()
         {
-            return new Random().Next(Convert.ToInt32(MiningKeepSeedDuration), Convert.ToInt32(MiningKeepSeedDuration * 1.5));
+            return new Random().Next(MiningKeepSeedDuration, Convert.ToInt32(MiningKeepSeedDuration * 1.5));
         }
     }
 
