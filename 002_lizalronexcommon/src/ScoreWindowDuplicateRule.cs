@@ -24,9 +24,8 @@ public static class ScoreWindowDuplicateRule
     /// <summary>The bucket a <b>score stamp</b> falls in. Floored, so instants before the origin round down.</summary>
     public static long BucketOf(DateTime whenUtc)
     {
-        var seconds    = (long)Math.Floor((whenUtc - BucketOrigin).TotalSeconds);
-        var windowSecs = WindowSeconds;
-        return seconds < 0 ? (seconds - windowSecs + 1) / windowSecs : seconds / windowSecs;
+        var seconds = (long)Math.Floor((whenUtc - BucketOrigin).TotalSeconds);
+        return seconds < 0 ? (seconds - WindowSeconds + 1) / WindowSeconds : seconds / WindowSeconds;
     }
 
     /// <summary>

@@ -26,25 +26,22 @@ public class ElnetixConsoleFormatter : ConsoleFormatter
         // The timestamp is taken when the line is written, in UTC, not from the entry itself.
         string timestamp = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss.fff");
 
-        var category = logEntry.Category;
-        var categoryString = "[" + category + "]";
+        var categoryString = "[" + logEntry.Category + "]";
            
         var message = logEntry.Formatter.Invoke(logEntry.State, logEntry.Exception);
 
         // An empty message skips the line, but an attached exception is still printed.
         if (!string.IsNullOrEmpty(message))
         {
-            string lineOutput = "";
             // Only Error shows the category. Critical gets the same ERRO label but no category.
             if (logEntry.LogLevel == LogLevel.Error)
             {
-                lineOutput = $"{timestamp} [{logLevelString}] {categoryString} {message}";
+                textWriter.WriteLine($"{timestamp} [{logLevelString}] {categoryString} {message}");
             }
             else
             {
-                lineOutput = $"{timestamp} [{logLevelString}]  {message}";
+                textWriter.WriteLine($"{timestamp} [{logLevelString}]  {message}");
             }
-            textWriter.WriteLine(lineOutput);
         }
 
         if (logEntry.Exception != null)

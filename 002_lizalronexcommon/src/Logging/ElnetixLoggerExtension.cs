@@ -208,7 +208,7 @@ public static class ElnetixLoggerExtension
             try
             {
                 var result = client.PostAsync(seqUrl, content).GetAwaiter().GetResult();
-                var resString = result.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+                result.Content.ReadAsStringAsync().GetAwaiter().GetResult();
             }
             catch (Exception e) when (e is HttpRequestException or TaskCanceledException)
             {
