@@ -42,12 +42,10 @@ internal sealed partial class LoggingSetup
 
         public override void Write<TState>(in LogEntry<TState> logEntry, IExternalScopeProvider scopeProvider, TextWriter textWriter)
         {
-            string message;
             string level = GetLogLevelText(logEntry.LogLevel);
             string timestamp = DateTime.UtcNow.ToString(MessageCatalog.GetString(-32041854));
-            string category = logEntry.Category;
-            string source = MessageCatalog.GetString(-32043684) + category + MessageCatalog.GetString(-32041824);
-            message = logEntry.Formatter(logEntry.State, logEntry.Exception);
+            string source = MessageCatalog.GetString(-32043684) + logEntry.Category + MessageCatalog.GetString(-32041824);
+            string message = logEntry.Formatter(logEntry.State, logEntry.Exception);
             if (!string.IsNullOrEmpty(message))
             {
                 if (logEntry.LogLevel == LogLevel.Error)
