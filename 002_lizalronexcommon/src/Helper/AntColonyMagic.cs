@@ -12,7 +12,7 @@ namespace li.zalronex.common.Helper;
 ///   3. <c>anchor_tick</c> — 32-byte slab
 ///   4. Build 96 B input: <c>mining_seed[32] || pubkey[32] || anchor_tick[32]</c>
 ///   5. K12 → temp; XOR temp[0..salt.Length] with the salt ASCII bytes
-///      ("elnetix-miner-bpp9000" — 17 B)
+///      ("elnetix-miner-bpp9000" — 21 B)
 ///   6. second K12 → magic (32 B)
 ///
 /// Validation of pool state is NOT done here — callers handle it. This is the pure derive.
@@ -69,8 +69,8 @@ public static class AntColonyMagic
             throw new InvalidOperationException($"K12 must return {MagicInnerWidth} bytes; got {temp?.Length ?? 0}");
 
         // XOR the salt bytes into the first K12 result before the final K12.
-        byte[] xorPrefix = Encoding.ASCII.GetBytes("elnetix-miner-bpp9000");
-        // The salt is a literal, so these checks only guard edits to it. Keeping it at most 32
+        byte[] xorPrefix = Encoding.ASCII.GetBytes(AntColonyConst.UpdInfMagicSalt);
+        // The salt is a constant, so these checks only guard edits to it. Keeping it at most 32
         // bytes keeps every XOR index inside temp.
         if (xorPrefix.Length == 0)
             throw new InvalidOperationException("UpdInfMagicSalt is empty — miner won't accept any update");
