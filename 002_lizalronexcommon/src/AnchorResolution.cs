@@ -1,7 +1,7 @@
 namespace li.zalronex.common;
 
 /// <summary>
-/// Decides which anchor tick a solution was mined against (issue #83). Pure logic so the miner and the
+/// Decides which anchor tick a solution was mined against. Pure logic so the miner and the
 /// server can share it and it is unit-testable. <see cref="Resolve"/> is the final tick, the parent epoch,
 /// and the warning to attach.
 /// </summary>

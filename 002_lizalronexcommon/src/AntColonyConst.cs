@@ -93,7 +93,7 @@ public static class AntColonyConst
     public const int MinerCudaTcpPort = 31112;
 
     /// <summary>The fingerprint UDP-file protocol salt. Two hosts that disagree on this string will never
-    /// corroborate each other — issue #47.</summary>
+    /// corroborate each other.</summary>
     public const string UpdInfMagicSalt = "elnetix-miner-bpp9000";
 
     /// <summary>Legacy envelope <c>version</c> byte — 96-byte body with no <c>parentId</c> /
@@ -189,7 +189,7 @@ public static class AntColonyConst
 
     public static string AwaitParentIndexKey(int epoch) => $"AntColony:AwaitParent:Index:{epoch}";
 
-    #region Solution-acceptance score threshold (stage 2)
+    #region Solution-acceptance score threshold
 
     // Defaults are the miner's *initial* effective proposal, not global constants.
     public const uint MinerConfigDefaultK = 0u;
@@ -211,7 +211,7 @@ public static class AntColonyConst
 
     #endregion
 
-    #region No-Solution L step-down (AntNetworkNodes v1.0.73, issue #18)
+    #region No-Solution L step-down
 
     /// <summary>How long a pending auto-anchor entry is kept, in minutes.</summary>
     public const int AutoAnchorPendingTtlMinutes = 60;

@@ -13,7 +13,7 @@ public enum LStepAction
 public readonly record struct LStepDecision(LStepAction Action, uint NewL, string Reason);
 
 /// <summary>
-/// No-Solution L step-down planner (issue #18). One step when the step interval has passed,
+/// No-Solution L step-down planner. One step when the step interval has passed,
 /// interval measured from the last step, hold at the floor.
 /// The first step of the epoch fires as soon as the planner is asked.
 /// </summary>
